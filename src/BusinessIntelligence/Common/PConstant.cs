@@ -1,0 +1,7 @@
+namespace BusinessIntelligence.Common
+{
+    public class PConstant
+    {
+        public const string CaCheName = "DefaultInMemory";
+    }
+}

@@ -1,0 +1,17 @@
+namespace BusinessIntelligence.Models
+{
+    /// <summary>
+    /// 数据库连接类型枚举
+    /// </summary>
+    public enum DBTypeEnumcs
+    {
+        /// <summary>
+        /// MSSQL
+        /// </summary>
+        MSSQL=0,
+        /// <summary>
+        /// MYSQL
+        /// </summary>
+        MYSQL=1
+    }
+}
