@@ -11,7 +11,7 @@ public class Startup : IAppStartup
 {
     public void ConfigureServices(IServiceCollection services, IConfiguration configuration)
     {
-        services.AddScoped<IDataConfigureService, DataConfigureService>();
+        services.AddScoped<DataSource.IDataConfigureService, DataConfigureService>();
 
         // DBType is read from the connection strings section; a missing value throws at startup.
         var dbtype = configuration.GetConnectionString("DBType");

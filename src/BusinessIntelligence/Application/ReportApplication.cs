@@ -1,5 +1,5 @@
-using Chris;
-using Chris.Json;
+using Jalrano;
+using Jalrano.Json;
 using BusinessIntelligence.Entity;
 using Microsoft.EntityFrameworkCore;
 using System.Text.Json;

@@ -1,9 +1,6 @@
 using BusinessIntelligence.Entity;
 using BusinessIntelligence.Models;
 using Jalrano;
-using Jalrano.Configuration;
-using Jalrano.Http;
-using Jalrano.Methods;
 using Jalrano.Models;
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;

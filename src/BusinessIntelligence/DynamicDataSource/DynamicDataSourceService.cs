@@ -1,6 +1,5 @@
 using BusinessIntelligence.Entity;
 using System.Text.Json.Nodes;
-using BusinessIntelligence.DynamicDataSource.Models;
 using Jalrano;
 using Jalrano.Json;
 using Jalrano.Models;

@@ -8,7 +8,7 @@ namespace BusinessIntelligence.Models
         /// <summary>
         /// MSSQL
         /// </summary>
-        MSSQL=0,
+        SQLSERVER=0,
         /// <summary>
         /// MYSQL
         /// </summary>

@@ -2,7 +2,6 @@ using BusinessIntelligence.Entity;
 using Jalrano;
 using Jalrano.Json;
 using Jalrano.Models;
-using Jalrano.ORM;
 using Microsoft.EntityFrameworkCore;
 
 namespace BusinessIntelligence.SubDataSource;

@@ -1,6 +1,6 @@
 using BusinessIntelligence.Api;
 using BusinessIntelligence.DataSource;
-using Chris;
+using Jalrano;
 using Microsoft.AspNetCore.Mvc;
 
 using Microsoft.EntityFrameworkCore;

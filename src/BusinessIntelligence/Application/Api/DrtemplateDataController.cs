@@ -1,10 +1,8 @@
 using BusinessIntelligence.Api;
 using BusinessIntelligence.DrtemplateData;
 using BusinessIntelligence.Entity;
-using Chris;
-using Chris.Enum;
-using Chris.Models;
-using Chris.Sql;
+using Jalrano;
+using Jalrano.Models;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 namespace BusinessIntelligence.Application.Api

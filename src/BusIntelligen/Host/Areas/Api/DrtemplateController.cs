@@ -3,7 +3,6 @@ using BusinessIntelligence.Application;
 using BusinessIntelligence.Entity;
 using BusinessIntelligence.Models;
 using Jalrano;
-using Jalrano.Extensions;
 using Jalrano.Models;
 using BusinessIntelligence.Api;
 using Microsoft.AspNetCore.Cors;

@@ -2,7 +2,6 @@ using BusinessIntelligence;
 using BusinessIntelligence.Application;
 using BusinessIntelligence.Models;
 using Jalrano;
-using Jalrano.Extensions;
 using Jalrano.Models;
 using BusinessIntelligence.Api;
 using Microsoft.AspNetCore.Mvc;

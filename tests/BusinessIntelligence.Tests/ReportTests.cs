@@ -1,0 +1,36 @@
+namespace BusinessIntelligence.Tests;
+
+[Collection("api")]
+public class ReportTests(ApiFactory api)
+{
+    [Fact]
+    public async Task TemplateOfAnotherTypeGivesPrintDataSlaveKeysAndColumns()
+    {
+        var main = await TemplateTests.SaveTemplate(api, new { templateName = "j9 main", type = 1, printData = "print me" }, "j9 main");
+        var id = main.GetProperty("id").GetInt32();
+        var slave = await TemplateTests.SaveTemplate(api, new { templateName = "j9 slave", pId = id, type = 1, mainOnIdName = "id", slaveOnIdName = "orderId" }, "j9 slave");
+        await api.Post("Drtemplate/FieId/SubmitForms", new[] { new { pId = id, dataTableField = "qty", displays = "Quantity", filter = "eq" }, new { pId = id, dataTableField = "price", displays = "", filter = "" } });
+
+        var report = (await api.Get($"Report/{id}")).GetProperty("data");
+
+        Assert.Equal("print me", report.GetProperty("printData").GetString());
+        Assert.Equal(slave.GetProperty("id").GetInt32(), report.GetProperty("slaveId").GetInt32());
+        Assert.Equal("orderId", report.GetProperty("slaveOnIdName").GetString());
+        Assert.Equal(new[] { "Quantity", "price" }, report.GetProperty("tableColumn").EnumerateArray().Select(c => c.GetProperty("label").GetString()));
+        Assert.Equal(500, await api.Status(HttpMethod.Get, "Report/999999"));
+    }
+
+    [Fact]
+    public async Task MasterDataGivesTheRowsCountAndColumnsOfTheView()
+    {
+        var id = await DataViewTests.SaveView(api, "j10 view", "SELECT id, region, amount FROM sales WHERE amount > 6");
+
+        var report = (await api.Post($"Report/masterData/{id}", new { })).GetProperty("data");
+
+        Assert.Equal(2, report.GetProperty("totalCount").GetInt32());
+        Assert.Equal(new[] { 10.50m, 20.25m }, report.GetProperty("dataList").EnumerateArray().Select(r => r.GetProperty("amount").GetDecimal()));
+        var labels = report.GetProperty("tableColumn").EnumerateArray().Select(c => c.GetProperty("label").GetString());
+        Assert.Contains("Region", labels);
+        Assert.Contains("amount", labels);
+    }
+}
