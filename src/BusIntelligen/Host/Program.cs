@@ -3,13 +3,12 @@ using Jalrano;
 
 var builder = WebApplication.CreateBuilder(args);
 new Startup().ConfigureServices(builder.Services, builder.Configuration);
-var assembly = typeof(Startup).Assembly;
-foreach (var type in assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericType && typeof(IService).IsAssignableFrom(t)))
+foreach (var type in typeof(Startup).Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && typeof(IService).IsAssignableFrom(t)))
 {
     builder.Services.AddScoped(type);
 }
-builder.Services.AddControllers(options => options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true)
-    .AddApplicationPart(assembly);
+// The request models' text fields (MasterDataRecord's among them) are optional, nullable or not.
+builder.Services.AddControllers(options => options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true);
 
 var app = builder.Build();
 using (var scope = app.Services.CreateScope())
