@@ -24,13 +24,13 @@ public class ReportTests(ApiFactory api)
     public async Task MasterDataGivesTheRowsCountAndColumnsOfTheView()
     {
         var id = await DataViewTests.SaveView(api, "j10 view", "SELECT id, region, amount FROM sales WHERE amount > 6");
+        // Another view, with a field of its own that the report of the first must not list.
+        await api.Post("DataView/Master/SaveForm", new { name = "j10 other view", sSource = "SELECT region FROM sales", dataList = new[] { new { dataTableField = "region", displays = "Kunde" } } });
 
         var report = (await api.Post($"Report/masterData/{id}", new { })).GetProperty("data");
 
         Assert.Equal(2, report.GetProperty("totalCount").GetInt32());
         Assert.Equal(new[] { 10.50m, 20.25m }, report.GetProperty("dataList").EnumerateArray().Select(r => r.GetProperty("amount").GetDecimal()));
-        var labels = report.GetProperty("tableColumn").EnumerateArray().Select(c => c.GetProperty("label").GetString());
-        Assert.Contains("Region", labels);
-        Assert.Contains("amount", labels);
+        Assert.Equal(new[] { "Region", "amount" }, report.GetProperty("tableColumn").EnumerateArray().Select(c => c.GetProperty("label").GetString()));
     }
 }

@@ -280,7 +280,7 @@ namespace BusinessIntelligence.Application
             reportModels.DataList = dataList;
 
             reportModels.TableColumn = await dynamicDataSourceService.
-            Find().AsNoTracking().
+            Find().AsNoTracking().Where(t => t.PId == id).
             Select(s => new { label = string.IsNullOrEmpty(s.Displays) ? s.DataTableField : s.Displays, prop = s.DataTableField }).ToListAsync();
             return reportModels;
 
