@@ -32,5 +32,12 @@ public class ReportTests(ApiFactory api)
         Assert.Equal(2, report.GetProperty("totalCount").GetInt32());
         Assert.Equal(new[] { 10.50m, 20.25m }, report.GetProperty("dataList").EnumerateArray().Select(r => r.GetProperty("amount").GetDecimal()));
         Assert.Equal(new[] { "Region", "amount" }, report.GetProperty("tableColumn").EnumerateArray().Select(c => c.GetProperty("label").GetString()));
+
+        var paged = (await api.Post($"Report/masterData/{id}", new { page = 2, rows = 1, sidx = "id" })).GetProperty("data");
+        Assert.Equal(2, paged.GetProperty("totalCount").GetInt32());
+        Assert.Equal(20.25m, paged.GetProperty("dataList").EnumerateArray().Single().GetProperty("amount").GetDecimal());
+        var filtered = (await api.Post($"Report/masterData/{id}", new { conditionJson = "{\"region\":\"north\"}" })).GetProperty("data");
+        Assert.Equal(1, filtered.GetProperty("totalCount").GetInt32());
+        Assert.Equal(10.50m, filtered.GetProperty("dataList").EnumerateArray().Single().GetProperty("amount").GetDecimal());
     }
 }

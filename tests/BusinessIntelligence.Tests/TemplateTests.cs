@@ -101,6 +101,7 @@ public class TemplateTests(ApiFactory api)
 
         var refused = await api.Post("DrtemplateSheet/SaveForm", new { pId = 0, content = "orphan" });
         Assert.Equal("数据不合法", refused.GetProperty("msg").GetString());
+        Assert.Equal(1, refused.GetProperty("code").GetInt32());
         Assert.Equal(JsonValueKind.Null, (await api.Get("DrtemplateSheet/0")).GetProperty("data").ValueKind);
     }
 

@@ -90,7 +90,7 @@ namespace BusinessIntelligence.Application
             }
             else
             {
-                sb.AppendLine($"{sql_master} t0");
+                sb.AppendLine($"(SELECT * FROM {master.SSource} t {whereparams}) t0");
             }
             var sql =  $" SELECT * FROM ({sb}) t {sqlWhere}";
             return sql;
@@ -142,7 +142,7 @@ namespace BusinessIntelligence.Application
             if (drtemplateEntity.Type == 0)
             {
 
-                if (drtemplateEntity.MainId == 0)
+                if ((drtemplateEntity.MainId ?? 0) == 0)
                 {
                     throw new Exception($"{id}  enity dataview is 0");
                 }
@@ -160,7 +160,8 @@ namespace BusinessIntelligence.Application
                 var conn = await dyDataApp.DataConfigureEntity(master.DsId);
 
                 var db = new Common.DapperHandle(conn);
-                int totalCount = await db.TotalCount(master.SSource);
+                var countSource = master.SSource.IndexOf(" ") > 0 ? $"({master.SSource})" : master.SSource;
+                int totalCount = await db.TotalCount($"SELECT * FROM {countSource} t {QueryParamsToSql(pagination?.ConditionJson)}");
                 var dataList = await db.Query(sql);
 
                 reportModels.TotalCount = totalCount;
@@ -215,7 +216,7 @@ namespace BusinessIntelligence.Application
                 var colname = col.DataTableField;
                 decimal sumcol = dataList.Where(x => ((IDictionary<string, object>)x).ContainsKey(colname))
                 .Where(x => ((IDictionary<string, object>)x)[colname] != null)
-                .Sum(x => (decimal)((IDictionary<string, object>)x)[colname]);
+                .Sum(x => Convert.ToDecimal(((IDictionary<string, object>)x)[colname]));
                 if (string.IsNullOrEmpty(col.SumFormat))
                 {
                     dyn[col.DataTableField] = sumcol;
@@ -273,8 +274,11 @@ namespace BusinessIntelligence.Application
             
             var conn = await dyDataApp.DataConfigureEntity(masterEntity.DsId);
             var db = new Common.DapperHandle(conn);
-            int totalCount = await db.TotalCount(masterEntity.SSource);
-            var dataList = await db.Query(masterEntity.SSource);
+            var sql = $"SELECT * FROM ({masterEntity.SSource}) t {QueryParamsToSql(pagination?.ConditionJson)}";
+            int totalCount = await db.TotalCount(sql);
+            // As in the report, rows are paged when a sort column is given.
+            var dataList = !string.IsNullOrEmpty(pagination?.Sidx) && SafeSort.IsMatch(pagination.Sidx)
+                ? await db.QueryPageList(sql, pagination.Sidx, pagination.Page, pagination.Rows) : await db.Query(sql);
 
             reportModels.TotalCount = totalCount;
             reportModels.DataList = dataList;

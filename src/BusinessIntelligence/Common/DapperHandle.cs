@@ -63,7 +63,7 @@ namespace BusinessIntelligence.Common
                         FROM(SELECT *,ROW_NUMBER() OVER(ORDER BY {1}) AS RowNum
                              FROM  ({0}) AS Temp) AS Result
                         WHERE  RowNum >= {2} AND RowNum <= {3}
-                        ORDER BY {1}", sql, orderBy, begin, (pageIndex * pageSize));
+                        ORDER BY {1}", sql, orderBy, begin, (Math.Max(pageIndex, 1) * pageSize));
             return await connection.QueryAsync<dynamic>(pageSql.ToString());
         }
 
@@ -79,7 +79,7 @@ namespace BusinessIntelligence.Common
         {
             using var connection = GetConnection();
             var totalSql = new StringBuilder();
-            totalSql.AppendFormat(@"SELECT TOP 100 *  FROM ({0}) t0", sql);
+            totalSql.AppendFormat(connConfig.BType == DBTypeEnumcs.MYSQL ? @"SELECT * FROM ({0}) t0 LIMIT 100" : @"SELECT TOP 100 *  FROM ({0}) t0", sql);
             return await connection.QueryAsync<dynamic>(totalSql.ToString());
         }
 

@@ -33,7 +33,7 @@ namespace BusinessIntelligence.DataSource
         public async Task<string?> GetConnectionString()
         {
             var entity = await GetEntity();
-            return entity.ConnectionStrings;
+            return entity?.ConnectionStrings;
         }
         public async Task<ConnConfigModel?> GetEntity(int id)
         {
@@ -48,7 +48,7 @@ namespace BusinessIntelligence.DataSource
         {
             var entity = await Find().AsNoTracking().FirstOrDefaultAsync();
 
-            return entity.ToModel();
+            return entity?.ToModel();
         }
         /// <summary>
         /// 删除

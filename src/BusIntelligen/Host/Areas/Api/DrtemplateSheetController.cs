@@ -43,10 +43,11 @@ public class DrtemplateSheetController : BaseBIController
 	public async Task<ResultValue> SheetSaveForm(DrtemplateSheetModel model)
 	{
 		ResultValue result = ResultValue.Current;
-		// A sheet must belong to a parent template, so a PId of zero is answered with a message
-		// and nothing is saved.
+		// A sheet must belong to a parent template, so a PId of zero is answered with an error and a
+		// message, and nothing is saved.
 		if (model.PId == 0)
 		{
+			result.Code = CodeStatus.errors;
 			result.Msg = "数据不合法";
 			return result;
 		}
