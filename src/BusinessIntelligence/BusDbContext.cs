@@ -35,7 +35,7 @@ public class BusDbContext : AppDbContext<BusDbContext>
     /// <summary>
     /// 视图soure字段配置
     /// </summary>
-    private DbSet<DataViewFieidEntity> DataViewFieidEntity { get; set; }
+    private DbSet<DataViewFieldEntity> DataViewFieldEntity { get; set; }
     /// <summary>
     /// 主数据表
     /// </summary>

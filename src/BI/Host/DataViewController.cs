@@ -110,10 +110,10 @@ namespace BI.Host
         /// </summary>
         /// <returns></returns>
         [HttpPost("Master/FieIdList")]
-        public async Task<ResultValue> GetMasterViewFieId(DataTableModel model)
+        public async Task<ResultValue> GetMasterViewField(DataTableModel model)
         {
             ResultValue result = ResultValue.Current;
-            result.Data = await app.MasterViewFieId(model);
+            result.Data = await app.MasterViewField(model);
             return result;
         }
 
@@ -123,10 +123,10 @@ namespace BI.Host
         /// <param name="id"></param>
         /// <returns></returns>
         [HttpGet("DataViewField/{id}")]
-        public async Task<ResultValue> GetMasterFieIdList(int id)
+        public async Task<ResultValue> GetMasterFieldList(int id)
         {
             ResultValue result = ResultValue.Current;
-            result.Data = await app.MasterFieIdList(id);
+            result.Data = await app.MasterFieldList(id);
             return result;
         }
 
@@ -136,10 +136,10 @@ namespace BI.Host
         /// <param name="id"></param>
         /// <returns></returns>
         [HttpDelete("MasterFieIdRemove/{id}")]
-        public async Task<ResultValue> MasterFieIdRemove(int id)
+        public async Task<ResultValue> MasterFieldRemove(int id)
         {
             ResultValue result = ResultValue.Current;
-            await app.MasterFieIdRemove(id);
+            await app.MasterFieldRemove(id);
             return result;
         }
         #endregion

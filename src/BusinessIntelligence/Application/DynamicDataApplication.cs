@@ -49,7 +49,7 @@ namespace BusinessIntelligence.Application
         {
             var entity = record.ToEntity();
             await masterService.SaveForm(entity);
-            var fields = record.ToFieIdList();
+            var fields = record.ToFieldList();
             if (fields == null)
                 return;
             fields.ForEach(f => f.PId = entity.Id);
@@ -59,17 +59,17 @@ namespace BusinessIntelligence.Application
         /// <summary>
         /// SQL 在数据源上返回的列名
         /// </summary>
-        public async Task<List<string>> MasterViewFieId(DataTableModel model)
+        public async Task<List<string>> MasterViewField(DataTableModel model)
         {
             var conn = await dataConfigureService.GetEntity(model.DsId);
-            var table = await new DapperHandle(conn!).ExecuteQueryToDataTableFieid(model.SSource!);
+            var table = await new DapperHandle(conn!).ExecuteQueryToDataTableField(model.SSource!);
             return table.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToList();
         }
 
-        public async Task<List<DataViewFieidEntity>> MasterFieIdList(int id)
+        public async Task<List<DataViewFieldEntity>> MasterFieldList(int id)
             => await fieldService.Find().Where(t => t.PId == id).OrderBy(t => t.SortCode).ToListAsync();
 
-        public async Task<int> MasterFieIdRemove(int id) => await fieldService.Remove(id);
+        public async Task<int> MasterFieldRemove(int id) => await fieldService.Remove(id);
         #endregion
 
         #region 子数据

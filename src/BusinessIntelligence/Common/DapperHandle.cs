@@ -23,7 +23,7 @@ namespace BusinessIntelligence.Common
             return connConfig.BType == DBTypeEnumcs.SQLSERVER ? new SqlConnection(connConfig.ConnectionStrings) : new MySqlConnection(connConfig.ConnectionStrings);
         }
 
-        public async Task<DataTable> ExecuteQueryToDataTableFieid(string sql)
+        public async Task<DataTable> ExecuteQueryToDataTableField(string sql)
         {
 
             if (connConfig.BType == DBTypeEnumcs.MYSQL)

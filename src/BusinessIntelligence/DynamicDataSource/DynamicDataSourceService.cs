@@ -6,7 +6,7 @@ using Jalrano.Models;
 using Microsoft.EntityFrameworkCore;
 namespace BusinessIntelligence.DynamicDataSource;
 ///动态数据源服务
-public class DynamicDataSourceService : BaseEntityService<DataViewFieidEntity>
+public class DynamicDataSourceService : BaseEntityService<DataViewFieldEntity>
 {
     public DynamicDataSourceService(BusDbContext dbContext) : base(dbContext)
     {
@@ -17,7 +17,7 @@ public class DynamicDataSourceService : BaseEntityService<DataViewFieidEntity>
     /// </summary>
     /// <param name="keyValue"></param>
     /// <returns></returns>
-    public async Task<DataViewFieidEntity> GetEntity(int keyValue)
+    public async Task<DataViewFieldEntity> GetEntity(int keyValue)
     {
         // Returns null when no row has this Id.
         return await Find().FirstOrDefaultAsync(t => t.Id == keyValue);
@@ -30,7 +30,7 @@ public class DynamicDataSourceService : BaseEntityService<DataViewFieidEntity>
     /// </summary>
     /// <param name="entity"></param>
     /// <returns></returns>
-    public async Task<int> SaveForm(DataViewFieidEntity entity)
+    public async Task<int> SaveForm(DataViewFieldEntity entity)
     {
         // Id 0 marks a new row. Any other Id is sent as an update of the row with that key.
         if (entity.Id == 0)
@@ -47,7 +47,7 @@ public class DynamicDataSourceService : BaseEntityService<DataViewFieidEntity>
     /// CreateDate is stamped only for new rows. On update only ModifyDate changes, and CreateDate
     /// keeps whatever the caller sent. Both use local server time.
     /// </summary>
-    private void SetEntity(DataViewFieidEntity entity)
+    private void SetEntity(DataViewFieldEntity entity)
     {
         if (entity.Id == 0)
         {
@@ -65,7 +65,7 @@ public class DynamicDataSourceService : BaseEntityService<DataViewFieidEntity>
     /// </summary>
     /// <param name="entities">实体</param>
     /// <returns></returns>
-    public async Task<int> SaveForm(List<DataViewFieidEntity> entities)
+    public async Task<int> SaveForm(List<DataViewFieldEntity> entities)
     {
         // All adds and updates are only tracked inside the loop and written by the one
         // SaveChangesAsync below, so the returned count covers the whole list. An empty list
@@ -94,7 +94,7 @@ public class DynamicDataSourceService : BaseEntityService<DataViewFieidEntity>
     /// <returns></returns>
     public async Task<int> Remove(int id)
     {
-        DataViewFieidEntity entity = await Find().FirstOrDefaultAsync(t => t.Id == id);
+        DataViewFieldEntity entity = await Find().FirstOrDefaultAsync(t => t.Id == id);
         // An unknown id throws an ArgumentNullException naming the id parameter instead of
         // returning 0.
         ArgumentNullException.ThrowIfNull(entity, nameof(id));

@@ -131,7 +131,7 @@ public class DrtemplateController : BaseBIController
 	/// <param name="entity"></param>
 	/// <returns></returns>
 	[HttpPost("FieId/SubmitForm")]
-	public async Task<ResultValue> FieIdSubmitForm(FieldEntity entity)
+	public async Task<ResultValue> FieldSubmitForm(FieldEntity entity)
 	{
 		ResultValue result = ResultValue.Current;
 		await templateapp.FieldSaveForm(entity);
@@ -143,7 +143,7 @@ public class DrtemplateController : BaseBIController
 	/// <param name="entities"></param>
 	/// <returns></returns>
 	[HttpPost("FieId/SubmitForms")]
-	public async Task<ResultValue> FieIdSubmitForm(List<FieldEntity> entities)
+	public async Task<ResultValue> FieldSubmitForm(List<FieldEntity> entities)
 	{
 		ResultValue result = ResultValue.Current;
 		// The list overload hands every field to FieldSaveForms in one call; the single route goes
@@ -158,7 +158,7 @@ public class DrtemplateController : BaseBIController
 	/// <param name="format"></param>
 	/// <returns></returns>
 	[HttpPost("FieId/CheckFormat/{format}")]
-	public ResultValue FieIdCheckFormat(string format)
+	public ResultValue FieldCheckFormat(string format)
 	{
 		ResultValue result = ResultValue.Current;
 		try
@@ -183,7 +183,7 @@ public class DrtemplateController : BaseBIController
 	/// <param name="id"></param>
 	/// <returns></returns>
 	[HttpGet("FieIdList/{id}")]
-	public async Task<ResultValue> GetFieIdList(int id)
+	public async Task<ResultValue> GetFieldList(int id)
 	{
 		ResultValue result = ResultValue.Current;
 		result.Data = await templateapp.FieldList(id);

@@ -4,7 +4,7 @@ namespace BusinessIntelligence.Service.MasterDataSource.Models;
 
 /// <summary>
 /// Request model for one master data view plus its field rows; ToEntity gives the view record and
-/// ToFieIdList gives the field records.
+/// ToFieldList gives the field records.
 /// </summary>
 public record MasterDataRecord
 {
@@ -28,7 +28,7 @@ public record MasterDataRecord
     public string StatisticType { get; set; }
     public int DsId { get; set; }
     public string DsName { get; set; }
-    public List<MasterFieIdRecord> DataList { get; set; }
+    public List<MasterFieldRecord> DataList { get; set; }
   
     #endregion
 
@@ -54,14 +54,14 @@ public record MasterDataRecord
         };
     }
 
-    public List<DataViewFieidEntity> ToFieIdList()
+    public List<DataViewFieldEntity> ToFieldList()
     {
         // A null DataList gives null rather than an empty list, so callers must check before
         // iterating. An empty DataList gives an empty list.
         if (DataList == null)
             return null;
         // PId is copied from each row as sent and is not filled from this record's Id.
-        return DataList.Select(s => new DataViewFieidEntity()
+        return DataList.Select(s => new DataViewFieldEntity()
         {
             Id = s.Id,
             PId = s.PId,

@@ -6,7 +6,7 @@ namespace BusinessIntelligence.Service.MasterDataSource.Models
     /// As a record, instances with equal property values compare equal, and ToString lists every
     /// property.
     /// </summary>
-    public record MasterFieIdRecord
+    public record MasterFieldRecord
     {
         public int Id { get; set; }
 

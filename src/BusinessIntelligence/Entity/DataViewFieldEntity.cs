@@ -1,9 +1,12 @@
+using System.ComponentModel.DataAnnotations.Schema;
+
 namespace BusinessIntelligence.Entity
 {
     /// <summary>
     /// 视图soure字段配置
     /// </summary>
-    public class DataViewFieidEntity : BaseEntity
+    [Table("DataViewFieidEntity")]
+    public class DataViewFieldEntity : BaseEntity
     {
         /// <summary>
         /// 所属主数据视图
