@@ -20,13 +20,13 @@ namespace BusinessIntelligence.Common
 
         private IDbConnection GetConnection()
         {
-            return connConfig.BType == DBTypeEnumcs.SQLSERVER ? new SqlConnection(connConfig.ConnectionStrings) : new MySqlConnection(connConfig.ConnectionStrings);
+            return connConfig.BType == DBTypeEnum.SQLSERVER ? new SqlConnection(connConfig.ConnectionStrings) : new MySqlConnection(connConfig.ConnectionStrings);
         }
 
         public async Task<DataTable> ExecuteQueryToDataTableField(string sql)
         {
 
-            if (connConfig.BType == DBTypeEnumcs.MYSQL)
+            if (connConfig.BType == DBTypeEnum.MYSQL)
             {
                 sql = @"SELECT   * FROM (" + sql + ") t0 LIMIT 1";
 
@@ -79,7 +79,7 @@ namespace BusinessIntelligence.Common
         {
             using var connection = GetConnection();
             var totalSql = new StringBuilder();
-            totalSql.AppendFormat(connConfig.BType == DBTypeEnumcs.MYSQL ? @"SELECT * FROM ({0}) t0 LIMIT 100" : @"SELECT TOP 100 *  FROM ({0}) t0", sql);
+            totalSql.AppendFormat(connConfig.BType == DBTypeEnum.MYSQL ? @"SELECT * FROM ({0}) t0 LIMIT 100" : @"SELECT TOP 100 *  FROM ({0}) t0", sql);
             return await connection.QueryAsync<dynamic>(totalSql.ToString());
         }
 

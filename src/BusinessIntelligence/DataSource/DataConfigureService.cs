@@ -68,7 +68,7 @@ namespace BusinessIntelligence.DataSource
         {
             DataConfigureEntity entity = new DataConfigureEntity();
             entity.Name = model.Name;
-            if (model.BType == DBTypeEnumcs.SQLSERVER)
+            if (model.BType == DBTypeEnum.SQLSERVER)
             {
                 SqlConnectionStringBuilder builder;
                 if (!string.IsNullOrEmpty(model.ConnectionStrings))
@@ -94,7 +94,7 @@ namespace BusinessIntelligence.DataSource
                 entity.Password = builder.Password;
                 entity.UserID = builder.UserID;
             }
-            else if (model.BType == DBTypeEnumcs.MYSQL)
+            else if (model.BType == DBTypeEnum.MYSQL)
             {
                 MySqlConnectionStringBuilder builder;
                 if (!string.IsNullOrEmpty(model.ConnectionStrings))
@@ -125,7 +125,7 @@ namespace BusinessIntelligence.DataSource
             {
                 throw new Exception("未定义数据库类型");
             }
-            entity.BType = Enum.GetName(typeof(DBTypeEnumcs), model.BType);
+            entity.BType = Enum.GetName(typeof(DBTypeEnum), model.BType);
             if (model.Id == 0)
             {
                 return await AddAsync(entity);

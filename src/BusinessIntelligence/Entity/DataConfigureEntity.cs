@@ -15,7 +15,7 @@ namespace BusinessIntelligence.Entity
         public string? UserID { get; set; }
         public string? Password { get; set; }
         /// <summary>
-        /// 数据库类别，DBTypeEnumcs 的名称
+        /// 数据库类别，DBTypeEnum 的名称
         /// </summary>
         public string? BType { get; set; }
 
@@ -30,7 +30,7 @@ namespace BusinessIntelligence.Entity
                 InitialCatalog = this.InitialCatalog,
                 UserID = this.UserID,
                 Password = this.Password,
-                BType = Enum.Parse<DBTypeEnumcs>(this.BType!),
+                BType = Enum.Parse<DBTypeEnum>(this.BType!),
             };
         }
     }

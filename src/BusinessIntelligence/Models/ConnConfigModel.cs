@@ -29,6 +29,6 @@ namespace BusinessIntelligence.Models
         /// <summary>
         /// 数据库类别
         /// </summary>
-        public DBTypeEnumcs BType { get; set; }
+        public DBTypeEnum BType { get; set; }
     }
 }

@@ -3,7 +3,7 @@ namespace BusinessIntelligence.Models
     /// <summary>
     /// 数据库连接类型枚举
     /// </summary>
-    public enum DBTypeEnumcs
+    public enum DBTypeEnum
     {
         /// <summary>
         /// MSSQL
