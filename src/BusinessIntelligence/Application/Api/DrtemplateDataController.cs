@@ -13,10 +13,10 @@ namespace BusinessIntelligence.Application.Api
    
     public class DrtemplateDataController : BaseBIController
     {
-        DrtemplateDataService ib;
+        DrtemplateDataService drtemplateDataService;
         public DrtemplateDataController(DrtemplateDataService service)
         {
-            this.ib =service;
+            this.drtemplateDataService =service;
         }
         /// <summary>
         /// 获取单个实体
@@ -29,7 +29,7 @@ namespace BusinessIntelligence.Application.Api
             ResultValue result = ResultValue.Current;
             // Data holds whatever the service returns for the id, so a missing row reaches the
             // caller as empty Data, not as an HTTP error.
-            result.Data = await ib.GetEntity(id);
+            result.Data = await drtemplateDataService.GetEntity(id);
             return result;
         }
         /// <summary>
@@ -43,7 +43,7 @@ namespace BusinessIntelligence.Application.Api
             ResultValue result = ResultValue.Current;
             // The result is returned without a value whatever Remove reports, so callers cannot
             // tell a deleted row from a missing id.
-            await ib.Remove(id);
+            await drtemplateDataService.Remove(id);
             return result;
         }
         /// <summary>
@@ -55,7 +55,7 @@ namespace BusinessIntelligence.Application.Api
         public async Task<ResultValue> SaveForm(DrtemplateDataEntity entity)
         {
             ResultValue result = ResultValue.Current;
-            await ib.SaveForm(entity);
+            await drtemplateDataService.SaveForm(entity);
             return result;
         }
 
@@ -68,7 +68,7 @@ namespace BusinessIntelligence.Application.Api
         public async Task<ResultValue> GetPaginaList(Pagination pagination)
         {
             ResultValue result = ResultValue.Current;
-            result.Data = await ib.GetPaginaList(pagination);
+            result.Data = await drtemplateDataService.GetPaginaList(pagination);
             return result;
         }
 
@@ -82,7 +82,7 @@ namespace BusinessIntelligence.Application.Api
             ResultValue result = ResultValue.Current;
             // AsNoTracking is enough here because the rows are only read for the list and never
             // saved back through this context.
-            var listQuery = ib.Find().AsNoTracking();
+            var listQuery = drtemplateDataService.Find().AsNoTracking();
             // A pid of zero or less (including the default when the query string omits pid)
             // applies no parent filter, so every template is listed.
             if (pid>0)
