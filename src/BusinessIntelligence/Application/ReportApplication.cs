@@ -41,23 +41,23 @@ namespace BusinessIntelligence.Application
             var listFields = new List<string>();
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("select ");
-            bool use_rq = false;
+            bool useRowNumber = false;
             var sqlWhere = new StringBuilder();
             sqlWhere.Append(" WHERE 1=1 ");
             if(pagination!=null)
             {
                 if(!string.IsNullOrEmpty(pagination.Sidx) && SafeSort.IsMatch(pagination.Sidx))
                 {
-                    use_rq = true;
+                    useRowNumber = true;
                     sqlWhere.Append($" AND (RowNum > {(pagination.Page - 1) * pagination.Rows} AND RowNum <= {pagination.Page * pagination.Rows})");
                 }
                 else{
-                    use_rq = false;
+                    useRowNumber = false;
                 }
                 
             }
          
-            if (use_rq)
+            if (useRowNumber)
             {
                 sb.AppendLine($"ROW_NUMBER() OVER(ORDER BY t0.{pagination.Sidx}) AS RowNum, ");
             }
@@ -92,8 +92,7 @@ namespace BusinessIntelligence.Application
             {
                 sb.AppendLine($"(SELECT * FROM {master.SSource} t {whereparams}) t0");
             }
-            var sql =  $" SELECT * FROM ({sb}) t {sqlWhere}";
-            return sql;
+            return $" SELECT * FROM ({sb}) t {sqlWhere}";
         }
         string GetSQLHeader(List<FieldEntity> fieldList, MasterDataViewEntity master)
         {
@@ -166,8 +165,7 @@ namespace BusinessIntelligence.Application
 
                 reportModels.TotalCount = totalCount;
               var slaveReportEntity = await drtemplateApp.SlaveEntity(drtemplateEntity.Id);
-                var dataobject = SumDynamicObjec(dataList.ToList(), fieldList);
-                reportModels.DataList = dataobject;
+                reportModels.DataList = SumDynamicObject(dataList.ToList(), fieldList);
                 
                 if (slaveReportEntity != null)
                 {        
@@ -204,14 +202,14 @@ namespace BusinessIntelligence.Application
             return reportModels;
 
         }
-        List<object> SumDynamicObjec(List<object> dataList, List<FieldEntity> columnsName)
+        List<object> SumDynamicObject(List<object> dataList, List<FieldEntity> fieldList)
         {
-            var sumColum = columnsName.Where(s => s.SumFlag == 1).ToList();
-            Object newobj = new System.Dynamic.ExpandoObject();
-            IDictionary<string, object> dyn = (IDictionary<string, object>)newobj;
-            if (sumColum.Count == 0)
+            var sumColumns = fieldList.Where(s => s.SumFlag == 1).ToList();
+            var newobj = new System.Dynamic.ExpandoObject();
+            IDictionary<string, object?> dyn = newobj;
+            if (sumColumns.Count == 0)
                 return dataList;
-            foreach (var col in sumColum)
+            foreach (var col in sumColumns)
             {
                 var colname = col.DataTableField;
                 decimal sumcol = dataList.Where(x => ((IDictionary<string, object>)x).ContainsKey(colname))
@@ -236,7 +234,7 @@ namespace BusinessIntelligence.Application
 
             if (string.IsNullOrEmpty(conditionJson))
                 return "";
-            var queryParams = conditionJson.ToObject<Dictionary<string, object>>() ?? null;
+            var queryParams = conditionJson.ToObject<Dictionary<string, object>>();
             StringBuilder sb = new StringBuilder();
             if(queryParams==null)
             {
