@@ -2,6 +2,6 @@ namespace BusinessIntelligence.Common
 {
     public class PConstant
     {
-        public const string CaCheName = "DefaultInMemory";
+        public const string CacheName = "DefaultInMemory";
     }
 }

@@ -178,7 +178,7 @@ public class DrtemplateController : BaseBIController
 	}
 
 	/// <summary>
-	///瑞获取填报改字段单列表
+	///获取填报模板字段列表
 	/// </summary>
 	/// <param name="id"></param>
 	/// <returns></returns>
