@@ -18,7 +18,7 @@ public class DataSourceTests(ApiFactory api)
     [Fact]
     public async Task SourceIsSavedListedReadAndDeleted()
     {
-        var id = await SaveSource(api, "j2 source");
+        var id = await SaveSource(api, "listed source");
 
         var source = (await api.Get($"DataView/Configure/{id}")).GetProperty("data");
         Assert.Equal("bi_source", source.GetProperty("initialCatalog").GetString());

@@ -21,7 +21,7 @@ public class DataViewTests(ApiFactory api)
     [Fact]
     public async Task ViewIsSavedWithItsFieldsReadPagedAndDeleted()
     {
-        var id = await SaveView(api, "j3 view");
+        var id = await SaveView(api, "deleted view");
         var view = (await api.Get($"DataView/Master/{id}")).GetProperty("data");
         Assert.Equal(7, view.GetProperty("number").GetInt32());
         Assert.NotEqual(JsonValueKind.Null, view.GetProperty("createDate").ValueKind);
@@ -77,10 +77,10 @@ public class DataViewTests(ApiFactory api)
     [Fact]
     public async Task SubDataIsSavedReadByIdAndByViewsListedAndDeleted()
     {
-        await api.Post("DataView/SubData/SaveForm", new { name = "j4 relation", pId = 41, joinId = 42, field = "region" });
+        await api.Post("DataView/SubData/SaveForm", new { name = "sales relation", pId = 41, joinId = 42, field = "region" });
         var relation = (await api.Get("DataView/SubData/41/42")).GetProperty("data");
         var id = relation.GetProperty("id").GetInt32();
-        Assert.Equal("j4 relation", relation.GetProperty("name").GetString());
+        Assert.Equal("sales relation", relation.GetProperty("name").GetString());
         Assert.Equal(JsonValueKind.Null, (await api.Get("DataView/SubData/42/41")).GetProperty("data").ValueKind);
         Assert.Equal("region", (await api.Get($"DataView/SubData/{id}")).GetProperty("data").GetProperty("field").GetString());
         Assert.Contains((await api.Get("DataView/SubData/List")).GetProperty("data").EnumerateArray(), r => r.GetProperty("id").GetInt32() == id);

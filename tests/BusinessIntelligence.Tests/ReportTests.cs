@@ -6,9 +6,9 @@ public class ReportTests(ApiFactory api)
     [Fact]
     public async Task TemplateOfAnotherTypeGivesPrintDataSlaveKeysAndColumns()
     {
-        var main = await TemplateTests.SaveTemplate(api, new { templateName = "j9 main", type = 1, printData = "print me" }, "j9 main");
+        var main = await TemplateTests.SaveTemplate(api, new { templateName = "print main", type = 1, printData = "print me" }, "print main");
         var id = main.GetProperty("id").GetInt32();
-        var slave = await TemplateTests.SaveTemplate(api, new { templateName = "j9 slave", pId = id, type = 1, mainOnIdName = "id", slaveOnIdName = "orderId" }, "j9 slave");
+        var slave = await TemplateTests.SaveTemplate(api, new { templateName = "print slave", pId = id, type = 1, mainOnIdName = "id", slaveOnIdName = "orderId" }, "print slave");
         await api.Post("Drtemplate/FieId/SubmitForms", new[] { new { pId = id, dataTableField = "qty", displays = "Quantity", filter = "eq" }, new { pId = id, dataTableField = "price", displays = "", filter = "" } });
 
         var report = (await api.Get($"Report/{id}")).GetProperty("data");
@@ -23,9 +23,9 @@ public class ReportTests(ApiFactory api)
     [Fact]
     public async Task MasterDataGivesTheRowsCountAndColumnsOfTheView()
     {
-        var id = await DataViewTests.SaveView(api, "j10 view", "SELECT id, region, amount FROM sales WHERE amount > 6");
+        var id = await DataViewTests.SaveView(api, "report view", "SELECT id, region, amount FROM sales WHERE amount > 6");
         // Another view, with a field of its own that the report of the first must not list.
-        await api.Post("DataView/Master/SaveForm", new { name = "j10 other view", sSource = "SELECT region FROM sales", dataList = new[] { new { dataTableField = "region", displays = "Kunde" } } });
+        await api.Post("DataView/Master/SaveForm", new { name = "other report view", sSource = "SELECT region FROM sales", dataList = new[] { new { dataTableField = "region", displays = "Kunde" } } });
 
         var report = (await api.Post($"Report/masterData/{id}", new { })).GetProperty("data");
 

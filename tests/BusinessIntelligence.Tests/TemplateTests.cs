@@ -17,9 +17,9 @@ public class TemplateTests(ApiFactory api)
     [Fact]
     public async Task TemplateIsSavedReadPagedDeletedAndHasItsSlave()
     {
-        var template = await SaveTemplate(api, new { templateName = "j5 main", templateType = "report", printData = "layout" }, "j5 main");
+        var template = await SaveTemplate(api, new { templateName = "fill main", templateType = "report", printData = "layout" }, "fill main");
         var id = template.GetProperty("id").GetInt32();
-        var slave = await SaveTemplate(api, new { templateName = "j5 slave", pId = id, mainOnIdName = "id", slaveOnIdName = "mainId" }, "j5 slave");
+        var slave = await SaveTemplate(api, new { templateName = "fill slave", pId = id, mainOnIdName = "id", slaveOnIdName = "mainId" }, "fill slave");
 
         Assert.Equal("layout", (await api.Get($"Drtemplate/{id}")).GetProperty("data").GetProperty("printData").GetString());
         var found = (await api.Get($"Drtemplate/Slave/{id}")).GetProperty("data");
